@@ -7,6 +7,7 @@ using Belvanor.PDSNet.PDSDmInfoWebService.WSKlienti;
 using Belvanor.PDSNet.PDSDmOperationsWebService.WSKlienti;
 using Belvanor.Spisovka.AppLibrary;
 using Belvanor.Spisovka.AppLibrary.Servis;
+using Belvanor.TISNet.AppLibrary;
 using Belvanor.TISNet.AppLibrary.Obecne;
 
 namespace Belvanor.Podatelna.DsLibrary
@@ -258,10 +259,10 @@ namespace Belvanor.Podatelna.DsLibrary
             return drGuid;
         }
 
-        public static void NacistAdresyDsWebovychSluzebZDatabaze()
+        public static void NacistAdresyDsWebovychSluzebZDatabaze(Guid wsSadaId)
         {
             string url, crt;
-            Guid id = GetWsSadaId();
+            Guid id = wsSadaId;
 
             EngineAplikace.NacistAdresuDsWeboveSluzbyZDatabaze(id, "dmInfoWebService", out url, out crt);
             if (!string.IsNullOrEmpty(url))

@@ -5,12 +5,7 @@ using System.Linq;
 using System.Reflection;
 using Belvanor.Podatelna.DsLibrary;
 using Belvanor.Podatelna.DsLibrary.Akce;
-using Belvanor.Podatelna.DsLibrary.Radky;
 using Belvanor.TISNet.AppLibrary;
-using Belvanor.TISNet.Db;
-using Belvanor.TISNet.Entity;
-using Belvanor.TISNet.EntityLib;
-using Belvanor.TISNet.Util;
 
 namespace PodatelnaCmd
 {
@@ -22,7 +17,7 @@ namespace PodatelnaCmd
         {
             logger = NLog.LogManager.GetCurrentClassLogger();
             string paths = string.Format(@"{0}knihovny\belvanor;knihovny\devexpress;knihovny\sql;knihovny\chilkat;{0}knihovny\ostatni", AppDomain.CurrentDomain.RelativeSearchPath);
-            typeof(AppDomain).GetMethod("InternalSetPrivateBinPath", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(AppDomain.CurrentDomain, new object[] { paths });
+            typeof(AppDomain).GetMethod("InternalSetPrivateBinPath", BindingFlags.NonPublic | BindingFlags.Instance)?.Invoke(AppDomain.CurrentDomain, new object[] { paths });
         }
         /// <summary>
         /// argumenty:

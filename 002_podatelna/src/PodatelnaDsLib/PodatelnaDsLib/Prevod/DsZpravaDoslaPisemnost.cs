@@ -52,7 +52,7 @@ namespace Belvanor.Podatelna.DsLibrary.Prevod
                 zasilka.dmLegalTitleYear = yr;
 
             zasilka.CisloJednaciOwn = dm.dmRecipientIdent;
-            zasilka.SpisovaZnacka = dm.dmRecipientRefNumber;
+            zasilka.SpisovaZnackaOwn = dm.dmRecipientRefNumber;
             
             if (dm.dmFiles.Length > 0)
             {

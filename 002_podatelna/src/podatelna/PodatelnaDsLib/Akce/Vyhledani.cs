@@ -6,6 +6,7 @@ using Belvanor.Podatelna.DsLibrary.Prevod;
 using Belvanor.Podatelna.DsLibrary.Properties;
 using Belvanor.Podatelna.DsLibrary.Vycty;
 using Belvanor.PDSNet;
+using Common = Belvanor.PDSNet.Common;
 using Belvanor.PDSNet.ISDSWS;
 using System.Data.Linq;
 

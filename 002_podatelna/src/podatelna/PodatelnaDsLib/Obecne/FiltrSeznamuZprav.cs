@@ -83,7 +83,7 @@ namespace Belvanor.Podatelna.DsLibrary.Obecne
         public static FiltrSeznamuZprav DoruceneNeprectene()
         {
             var f = Vychozi();
-            f.Stav = StavyDatovychZpravFiltr.ReceivedSigned | StavyDatovychZpravFiltr.ReceivedFiction;
+            f.Stav = StavyDatovychZpravFiltr.DorucenaPrihlasenim | StavyDatovychZpravFiltr.DorucenaFikci;
 
             return f;
         }
