@@ -28,8 +28,6 @@ namespace Belvanor.Spisovka.AppLibrary.Servis
             foreach (Guid id in ids)
             {
                 Zasilka zasilka = db.Zasilky.First(z => z.Id == id);
-                if (zasilka.Stav != (byte)StavyZasilek.PrijataZDs)
-                    continue;
                 zasilka.Stav = (byte)StavyZasilek.PrenesenaDoPodatelny;
                 ZapsatZmenu(db, zasilka, funkceUzivateleId);
             }
