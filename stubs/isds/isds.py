@@ -1,10 +1,9 @@
 #!/usr/bin/env python3
-# Stand-in for ISDS (Informační systém datových schránek), the Czech state's data-box web
-# services, which can't be had here. It serves only the SOAP operations the project calls, in the
-# shapes its client expects (knihovny/belvanor/Belvanor.PDSNet: ISDSWS/Typy.cs and
-# Common/MetodaVstupVystup.cs); it was written from those callers, not from the ISDS specification.
-# Boxes and their users come from schranky.json beside this file; messages live in memory only.
-# Start: python3 stubs/isds/isds.py PORT   (listens on 127.0.0.1:PORT until killed)
+# Zástupce ISDS (Informační systém datových schránek), státních webových služeb datových schránek,
+# které tu nejsou k mání. Obsluhuje jen operace SOAP, které projekt volá, v podobě, jakou čeká jeho klient
+# (knihovny/belvanor/Belvanor.PDSNet: ISDSWS/Typy.cs a Common/MetodaVstupVystup.cs).
+# Schránky a jejich uživatelé jsou v schranky.json vedle tohoto souboru; zprávy žijí jen v paměti.
+# Spuštění: python3 stubs/isds/isds.py PORT   (naslouchá na 127.0.0.1:PORT, dokud se neukončí)
 
 import base64
 import itertools
@@ -26,15 +25,15 @@ ET.register_namespace("isds", NS)
 with open(os.path.join(os.path.dirname(os.path.abspath(__file__)), "schranky.json"), encoding="utf-8") as f:
     DATA = json.load(f)
 SCHRANKY = {s["dbID"]: s for s in DATA["schranky"]}
-ZPRAVY = {}  # dmID -> message, a dict keyed by the ISDS element names
-DALSI_ID = itertools.count(int(time.time()))  # from the start time, so a restart does not reuse dmIDs
+ZPRAVY = {}  # dmID -> zpráva, slovník s klíči podle prvků ISDS
+DALSI_ID = itertools.count(int(time.time()))  # od času spuštění, aby nový start nepoužil stejná dmID
 ZAMEK = threading.Lock()
 
 CESTY = {"CreateMessage": "/DS/dz", "MessageDownload": "/DS/dz",
          "GetListOfReceivedMessages": "/DS/dx", "GetListOfSentMessages": "/DS/dx", "GetDeliveryInfo": "/DS/dx",
          "FindDataBox": "/DS/df", "GetOwnerInfoFromLogin": "/DS/DsManage", "GetUserInfoFromLogin": "/DS/DsManage"}
 
-# Element names in the order of the C# fields in Typy.cs.
+# Názvy prvků v pořadí polí C# v Typy.cs.
 VLASTNIK = ("dbID dbType ic pnFirstName pnMiddleName pnLastName pnLastNameAtBirth firmName biDate adCity adStreet "
             "adNumberInStreet adNumberInMunicipality adZipCode adState email telNumber dbState").split()
 UZIVATEL = "pnFirstName pnLastName userID userType userPrivils".split()
@@ -56,14 +55,14 @@ def q(nazev):
 
 
 def hodnoty(prvek):
-    """Child elements as {name: text}; xsi:nil and empty ones are left out (they mean null)."""
+    """Podřízené prvky jako {název: text}; xsi:nil a prázdné vynechá (znamenají null)."""
     if prvek is None:
         return {}
     return {c.tag.split("}")[-1]: c.text for c in prvek if c.get(NIL) != "true" and c.text}
 
 
 def cas(text):
-    """xs:dateTime (up to 7 fractional digits; without an offset = local time) -> aware datetime."""
+    """xs:dateTime (bez posunu = místní čas) -> datetime s časovou zónou."""
     return None if text is None else datetime.fromisoformat(text).astimezone()
 
 
@@ -95,7 +94,7 @@ def adresa(s):
 def vlastnik(s):
     v = vyber(s, VLASTNIK)
     if v["biDate"]:
-        v["biDate"] += "T00:00:00"  # the client reads it as xs:dateTime
+        v["biDate"] += "T00:00:00"  # klient ho čte jako xs:dateTime
     return v
 
 
@@ -105,7 +104,7 @@ def udalost(zprava, stav, popis):
 
 
 def doruc_prihlasenim(schranka):
-    """A login of the recipient box delivers the messages waiting in it (state 4 -> 6)."""
+    """Přihlášení do schránky příjemce doručí zprávy, které v ní čekají (stav 4 -> 6)."""
     for z in ZPRAVY.values():
         if z["dbIDRecipient"] == schranka["dbID"] and z["dmMessageStatus"] == 4:
             z["dmAcceptanceTime"] = ted()
@@ -147,11 +146,11 @@ def message_download(schranka, uzivatel, vstup):
 def seznam(schranka, vstup, strana):
     v = hodnoty(vstup)
     od, do = cas(v.get("dmFromTime")), cas(v.get("dmToTime"))
-    filtr = int(v.get("dmStatusFilter", -1))  # bit 1 << n selects state n, -1 all
+    filtr = int(v.get("dmStatusFilter", -1))  # bit 1 << n vybere stav n, -1 všechny
     zpravy = [z for z in ZPRAVY.values() if z[strana] == schranka["dbID"]
               and (od is None or od <= z["dmDeliveryTime"]) and (do is None or z["dmDeliveryTime"] <= do)
               and (filtr == -1 or filtr >> z["dmMessageStatus"] & 1)]
-    zacatek = max(int(v.get("dmOffset", 1)), 1) - 1  # dmOffset is 1-based
+    zacatek = max(int(v.get("dmOffset", 1)), 1) - 1  # dmOffset počítá od 1
     zpravy = zpravy[zacatek:zacatek + int(v["dmLimit"])] if "dmLimit" in v else zpravy[zacatek:]
     return {"dmRecords": {"dmRecord": [vyber(z, ZAZNAM) for z in zpravy]}, "dmStatus": stav_dm()}
 
@@ -170,7 +169,7 @@ def odpovida(schranka, pole, hledane):
     hodnota, hledane = str(schranka.get(pole, "")).casefold(), hledane.strip().casefold()
     if pole == "biDate":
         return hodnota[:10] == hledane[:10]
-    if pole == "ic":  # the project passes IČ through a number, losing leading zeros
+    if pole == "ic":  # projekt převádí IČ přes číslo a ztrácí úvodní nuly
         return hodnota.lstrip("0") == hledane.lstrip("0")
     return hledane in hodnota if pole in PODRETEZEC else hodnota == hledane
 
@@ -203,7 +202,7 @@ OPERACE = {
 
 
 def prvek(nazev, hodnota):
-    """Element nazev from hodnota: dict = children ("@x" = attribute x), list = repeated, None = left out."""
+    """Prvek nazev z hodnoty: slovník = podřízené prvky ("@x" = atribut x), seznam = opakovaný prvek, None = vynechán."""
     e = ET.Element(q(nazev))
     if isinstance(hodnota, dict):
         for k, v in hodnota.items():
@@ -234,7 +233,7 @@ def chyba_soap(kod, text):
 
 
 class Obsluha(BaseHTTPRequestHandler):
-    protocol_version = "HTTP/1.1"  # keep-alive and Expect: 100-continue, as .NET's HttpWebRequest uses them
+    protocol_version = "HTTP/1.1"  # keep-alive a Expect: 100-continue, jak je používá HttpWebRequest v .NET
 
     def do_POST(self):
         telo = self.rfile.read(int(self.headers.get("Content-Length", 0)))
@@ -259,7 +258,7 @@ class Obsluha(BaseHTTPRequestHandler):
         self.odpovedet(200, obalka(prvek(operace + "Response", vystup)))
 
     def prihlasit(self):
-        """(box, user) of the HTTP Basic login, or None."""
+        """(schránka, uživatel) přihlášení HTTP Basic, nebo None."""
         druh, _, udaje = self.headers.get("Authorization", "").partition(" ")
         if druh.lower() != "basic":
             return None

@@ -67,6 +67,7 @@ namespace Podatelna.Tests
                 Assert.Equal((byte)60, prijata.Stav);
                 Assert.Equal("mu9b4x2", prijata.DbIDOwn);
                 Assert.Equal("Žádost o součinnost", prijata.Pisemnost.Vec);
+                Assert.Equal("SZ-DL-2/2026", prijata.SpisovaZnackaOwn);
                 PrilohaPisemnosti zadost = prijata.Pisemnost.PrilohyPisemnosti.Single(p => p.Nazev == "zadost.txt");
                 Binary obsah = null;
                 string nazev = null;
