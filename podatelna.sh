@@ -10,9 +10,6 @@ pripravit() {
   if ! command -v mono >/dev/null; then
     apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-devel >/dev/null
   fi
-  if ! command -v python3 >/dev/null; then
-    apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq python3 >/dev/null
-  fi
   dotnet build Podatelna.sln -v q -nologo
 }
 

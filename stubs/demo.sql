@@ -3,13 +3,13 @@
 -- sada webových služeb na zástupce ISDS a jedna písemnost prvního úřadu připravená k odeslání druhému.
 -- Úřad 1: schránka pd7a2k3, heslo uložené prostě. Úřad 2: schránka mu9b4x2, heslo uložené šifrovaně (README.md).
 
-INSERT INTO FunkceUzivatele (Id, UzivatelId, Nazev) VALUES
-('11111111-0000-4000-8000-000000000111', '11111111-0000-4000-8000-000000000101', 'Podatelna - Horní Lhota'),
-('11111111-0000-4000-8000-000000000211', '11111111-0000-4000-8000-000000000201', 'Podatelna - Dolní Lhota');
+INSERT INTO FunkceUzivatele (Id, UzivatelId) VALUES
+('11111111-0000-4000-8000-000000000111', '11111111-0000-4000-8000-000000000101'),
+('11111111-0000-4000-8000-000000000211', '11111111-0000-4000-8000-000000000201');
 
-INSERT INTO PodaciDenik (Id, Rok, Nazev) VALUES
-('11111111-0000-4000-8000-000000000121', YEAR(CURDATE()), 'Podací deník Horní Lhota'),
-('11111111-0000-4000-8000-000000000221', YEAR(CURDATE()), 'Podací deník Dolní Lhota');
+INSERT INTO PodaciDenik (Id, Rok) VALUES
+('11111111-0000-4000-8000-000000000121', YEAR(CURDATE())),
+('11111111-0000-4000-8000-000000000221', YEAR(CURDATE()));
 
 INSERT INTO UzivatelDs (UzivatelId, DbID, Login, Heslo, Certifikat) VALUES
 ('11111111-0000-4000-8000-000000000101', 'pd7a2k3', 'podatelna1', 'Heslo1234', NULL),

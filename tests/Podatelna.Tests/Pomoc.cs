@@ -45,7 +45,7 @@ namespace Podatelna.Tests
             using (var db = new SpisovkaDataContext())
             {
                 var priloha = new PrilohaPisemnosti() { Id = Guid.NewGuid(), PisemnostId = pisemnostId, Nazev = nazev, PodminkaOdeslaniPrilohy = podminka, Aktivita = 10 };
-                db.PrilohyPisemnosti.InsertOnSubmit(priloha);
+                db.GetTable<PrilohaPisemnosti>().InsertOnSubmit(priloha);
                 db.UlozisteTISu.InsertOnSubmit(new SouborUlozisteTISu() { Id = priloha.Id, NazevSouboru = nazev, Data = new Binary(obsah) });
                 db.SubmitChanges();
             }

@@ -7,14 +7,12 @@ SET FOREIGN_KEY_CHECKS = 1;
 
 CREATE TABLE FunkceUzivatele (
     Id CHAR(36) NOT NULL PRIMARY KEY,
-    UzivatelId CHAR(36) NULL,
-    Nazev VARCHAR(200) NULL
+    UzivatelId CHAR(36) NULL
 );
 
 CREATE TABLE PodaciDenik (
     Id CHAR(36) NOT NULL PRIMARY KEY,
-    Rok INT NOT NULL,
-    Nazev VARCHAR(200) NULL
+    Rok INT NOT NULL
 );
 
 CREATE TABLE Pisemnost (
@@ -131,7 +129,7 @@ INSERT INTO CiselnikTypZmeny (Kod, Text) VALUES
 -- Zásilka s její písemností; aktualizovatelný (sloupce zásilky).
 CREATE VIEW ZobrazeniPisemnostFunkceZasilka AS
 SELECT
-    z.Id AS IdZasilky, p.Id, p.Typ, p.Stav, p.Vec, p.VlastnikId,
+    z.Id AS IdZasilky, p.Id, p.Typ, p.Stav, p.Vec,
     z.Stav AS StavZasilky, z.Poradi, z.ZpusobOdeslani, z.DmID, z.DbID, z.DbIDOwn,
     z.DatumOdeslani, z.DatumDoruceni, z.CisloJednaci,
     z.SpisovaZnacka AS ZasilkaSpisovaZnacka, z.CisloJednaciOwn AS ZasilkaCisloJednaciOwn, z.SpisovaZnackaOwn AS ZasilkaSpisovaZnackaOwn,

@@ -20,6 +20,11 @@ namespace Belvanor.PDSNet.Common
         private const string SoapNs = "http://schemas.xmlsoap.org/soap/envelope/";
         private const string IsdsNs = "http://isds.czechpoint.cz/v20";
 
+        // XmlSerializer s vlastním kořenem se při každém vytvoření generuje znovu: jeden pro vstup a jeden pro výstup.
+        private static readonly string operace = new TKlient().Operace;
+        private static readonly XmlSerializer serializerVstupu = Serializer(typeof(TVstup), operace);
+        private static readonly XmlSerializer serializerVystupu = Serializer(typeof(TVystup), operace + "Response");
+
         /// <summary>
         /// Zpracuje dotaz, chyba volání vyvolá výjimku.
         /// </summary>
@@ -60,7 +65,7 @@ namespace Belvanor.PDSNet.Common
                 {
                     w.WriteStartElement("soap", "Envelope", SoapNs);
                     w.WriteStartElement("soap", "Body", SoapNs);
-                    Serializer(typeof(TVstup), klient.Operace).Serialize(w, vstup);
+                    serializerVstupu.Serialize(w, vstup);
                     w.WriteEndElement();
                     w.WriteEndElement();
                 }
@@ -76,7 +81,7 @@ namespace Belvanor.PDSNet.Common
                     r.MoveToContent();
                     if (r.LocalName != klient.Operace + "Response")
                         throw new InvalidOperationException("Neočekávaná odpověď ISDS: " + r.ReadOuterXml());
-                    return (TVystup) Serializer(typeof(TVystup), klient.Operace + "Response").Deserialize(r);
+                    return (TVystup) serializerVystupu.Deserialize(r);
                 }
             }
             catch (Exception ex)

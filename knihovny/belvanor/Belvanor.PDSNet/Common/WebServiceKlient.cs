@@ -30,9 +30,11 @@ namespace Belvanor.PDSNet.Common
     /// </summary>
     public abstract class WebSluzbaKlient
     {
-        protected WebSluzbaKlient(string operace)
+        protected WebSluzbaKlient(string operace, string urlHeslo, string urlCertifikat)
         {
             Operace = operace;
+            UrlHeslo = urlHeslo;
+            UrlCertifikat = urlCertifikat;
         }
 
         /// <summary>
@@ -43,11 +45,11 @@ namespace Belvanor.PDSNet.Common
         /// <summary>
         /// Adresa služby pro přihlášení jménem a heslem.
         /// </summary>
-        public abstract string UrlHeslo { get; }
+        public string UrlHeslo { get; private set; }
 
         /// <summary>
         /// Adresa služby pro přihlášení certifikátem.
         /// </summary>
-        public abstract string UrlCertifikat { get; }
+        public string UrlCertifikat { get; private set; }
     }
 }

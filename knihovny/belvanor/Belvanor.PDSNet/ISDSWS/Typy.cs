@@ -26,16 +26,13 @@ namespace Belvanor.PDSNet.ISDSWS
     public enum tFilesArrayDmFileDmFileMetaType
     {
         main,
-        enclosure,
-        signature,
-        meta
+        enclosure
     }
 
     public class tFilesArrayDmFile : tFile
     {
         [XmlAttribute] public string dmMimeType;
         [XmlAttribute] public tFilesArrayDmFileDmFileMetaType dmFileMetaType;
-        [XmlAttribute] public string dmFileGuid;
         [XmlAttribute] public string dmUpFileGuid;
         [XmlAttribute] public string dmFileDescr;
         [XmlAttribute] public string dmFormat;

@@ -10,18 +10,8 @@ namespace Belvanor.PDSNet.PDSDataBoxAccess.WSKlienti
         public static string WebServiceUrlPripojeniHeslo;
         public static string WebServiceUrlPripojeniCertifikat;
 
-        protected DataBoxAccessWebServiceKlient(string operace) : base(operace)
+        protected DataBoxAccessWebServiceKlient(string operace) : base(operace, WebServiceUrlPripojeniHeslo, WebServiceUrlPripojeniCertifikat)
         {
-        }
-
-        public override string UrlHeslo
-        {
-            get { return WebServiceUrlPripojeniHeslo; }
-        }
-
-        public override string UrlCertifikat
-        {
-            get { return WebServiceUrlPripojeniCertifikat; }
         }
     }
 

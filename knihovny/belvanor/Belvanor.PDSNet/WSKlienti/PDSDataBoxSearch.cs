@@ -10,18 +10,8 @@ namespace Belvanor.PDSNet.PDSDataBoxSearch.WSKlienti
         public static string WebServiceUrlPripojeniHeslo;
         public static string WebServiceUrlPripojeniCertifikat;
 
-        protected DataBoxSearchWebServiceKlient(string operace) : base(operace)
+        protected DataBoxSearchWebServiceKlient(string operace) : base(operace, WebServiceUrlPripojeniHeslo, WebServiceUrlPripojeniCertifikat)
         {
-        }
-
-        public override string UrlHeslo
-        {
-            get { return WebServiceUrlPripojeniHeslo; }
-        }
-
-        public override string UrlCertifikat
-        {
-            get { return WebServiceUrlPripojeniCertifikat; }
         }
     }
 

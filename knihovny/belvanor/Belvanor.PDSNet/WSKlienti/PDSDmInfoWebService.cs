@@ -10,18 +10,8 @@ namespace Belvanor.PDSNet.PDSDmInfoWebService.WSKlienti
         public static string WebServiceUrlPripojeniHeslo;
         public static string WebServiceUrlPripojeniCertifikat;
 
-        protected dmInfoWebServiceKlient(string operace) : base(operace)
+        protected dmInfoWebServiceKlient(string operace) : base(operace, WebServiceUrlPripojeniHeslo, WebServiceUrlPripojeniCertifikat)
         {
-        }
-
-        public override string UrlHeslo
-        {
-            get { return WebServiceUrlPripojeniHeslo; }
-        }
-
-        public override string UrlCertifikat
-        {
-            get { return WebServiceUrlPripojeniCertifikat; }
         }
     }
 

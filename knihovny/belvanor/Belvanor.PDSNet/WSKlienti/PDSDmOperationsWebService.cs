@@ -10,18 +10,8 @@ namespace Belvanor.PDSNet.PDSDmOperationsWebService.WSKlienti
         public static string WebServiceUrlPripojeniHeslo;
         public static string WebServiceUrlPripojeniCertifikat;
 
-        protected dmOperationsWebServiceKlient(string operace) : base(operace)
+        protected dmOperationsWebServiceKlient(string operace) : base(operace, WebServiceUrlPripojeniHeslo, WebServiceUrlPripojeniCertifikat)
         {
-        }
-
-        public override string UrlHeslo
-        {
-            get { return WebServiceUrlPripojeniHeslo; }
-        }
-
-        public override string UrlCertifikat
-        {
-            get { return WebServiceUrlPripojeniCertifikat; }
         }
     }
 

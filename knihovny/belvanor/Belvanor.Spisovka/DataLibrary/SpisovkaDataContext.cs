@@ -1,11 +1,9 @@
 using System;
-using System.Configuration;
-using System.Data;
-using System.Data.Common;
 using System.Data.Linq;
 using System.Data.Linq.Mapping;
 using System.Linq;
 using Belvanor.Spisovka.DataLibrary.Spisovka;
+using Belvanor.TISNet.DataLibrary;
 
 namespace Belvanor.Spisovka.DataLibrary
 {
@@ -16,7 +14,7 @@ namespace Belvanor.Spisovka.DataLibrary
     {
         private static readonly MappingSource mapovani = new AttributeMappingSource();
 
-        public SpisovkaDataContext() : base(Pripojeni("Spisovka"), mapovani)
+        public SpisovkaDataContext() : base(AplikaceDataContext.Pripojeni("Spisovka"), mapovani)
         {
         }
 
@@ -24,7 +22,6 @@ namespace Belvanor.Spisovka.DataLibrary
         public Table<PodaciDenik> PodaciDeniky { get { return GetTable<PodaciDenik>(); } }
         public Table<Pisemnost> Pisemnosti { get { return GetTable<Pisemnost>(); } }
         public Table<Zasilka> Zasilky { get { return GetTable<Zasilka>(); } }
-        public Table<PrilohaPisemnosti> PrilohyPisemnosti { get { return GetTable<PrilohaPisemnosti>(); } }
         public Table<ZobrazeniPisemnostFunkceZasilka> ZobrazeniPisemnostiFunkceZasilka { get { return GetTable<ZobrazeniPisemnostFunkceZasilka>(); } }
         public Table<UzivatelDs> UzivateleDs { get { return GetTable<UzivatelDs>(); } }
         public Table<SouborUlozisteTISu> UlozisteTISu { get { return GetTable<SouborUlozisteTISu>(); } }
@@ -40,14 +37,6 @@ namespace Belvanor.Spisovka.DataLibrary
                 data = soubor.Data;
                 nazevSouboru = soubor.NazevSouboru;
             }
-        }
-
-        private static IDbConnection Pripojeni(string nazev)
-        {
-            ConnectionStringSettings nastaveni = ConfigurationManager.ConnectionStrings[nazev];
-            DbConnection spojeni = DbProviderFactories.GetFactory(nastaveni.ProviderName).CreateConnection();
-            spojeni.ConnectionString = nastaveni.ConnectionString;
-            return spojeni;
         }
     }
 }

@@ -26,7 +26,10 @@ namespace Belvanor.TISNet.DataLibrary
         public Table<WsSada> WsSady { get { return GetTable<WsSada>(); } }
         public Table<TypZmeny> CiselnikTypZmeny { get { return GetTable<TypZmeny>(); } }
 
-        private static DbConnection Pripojeni(string nazev)
+        /// <summary>
+        /// Spojení podle pojmenovaného připojovacího řetězce z konfigurace a jeho poskytovatele (DbProviderFactories).
+        /// </summary>
+        public static DbConnection Pripojeni(string nazev)
         {
             ConnectionStringSettings nastaveni = ConfigurationManager.ConnectionStrings[nazev];
             DbConnection spojeni = DbProviderFactories.GetFactory(nastaveni.ProviderName).CreateConnection();

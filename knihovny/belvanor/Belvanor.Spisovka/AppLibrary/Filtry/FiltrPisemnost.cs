@@ -1,5 +1,6 @@
 using System;
 using System.Linq.Expressions;
+using Belvanor.Spisovka.AppLibrary.Vycty;
 using Belvanor.Spisovka.DataLibrary.Spisovka;
 
 namespace Belvanor.Spisovka.AppLibrary.Filtry
@@ -14,7 +15,7 @@ namespace Belvanor.Spisovka.AppLibrary.Filtry
         /// </summary>
         public static Expression<Func<T, bool>> JeDsKOdeslani<T>(string dbId) where T : ZobrazeniPisemnostFunkceZasilka
         {
-            return z => z.ZpusobOdeslani == 40 && z.StavZasilky == 30 && z.DmID == null && (z.DbIDOwn == null || z.DbIDOwn == dbId);
+            return z => z.ZpusobOdeslani == 40 && z.StavZasilky == (byte)StavyZasilek.PripravenaKOdeslaniDs && z.DmID == null && (z.DbIDOwn == null || z.DbIDOwn == dbId);
         }
 
         /// <summary>
@@ -30,7 +31,7 @@ namespace Belvanor.Spisovka.AppLibrary.Filtry
         /// </summary>
         public static Expression<Func<T, bool>> JeDsKPreneseni<T>(string dbId) where T : ZobrazeniPisemnostFunkceZasilka
         {
-            return z => z.Typ == 510 && z.DbIDOwn == dbId && z.StavZasilky == 60;
+            return z => z.Typ == 510 && z.DbIDOwn == dbId && z.StavZasilky == (byte)StavyZasilek.PrijataZDs;
         }
     }
 }

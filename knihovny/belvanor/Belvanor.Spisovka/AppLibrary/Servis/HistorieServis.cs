@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Belvanor.TISNet.DataLibrary;
+using Belvanor.TISNet.DataLibrary.Servis;
 
 namespace Belvanor.Spisovka.AppLibrary.Servis
 {
@@ -16,9 +17,8 @@ namespace Belvanor.Spisovka.AppLibrary.Servis
 
         public static void PridejZaznamPisemnostiPorizeni(Guid pisemnostId, Guid uzivatelId)
         {
-            // číselník ze stejného spojení: zápis běží i uvnitř transakce uložení písemnosti
             PridejZaznam(pisemnostId, uzivatelId, PorizeniPisemnosti,
-                TISNet.AppLibrary.Servis.HistorieServis.DataAplikace.CiselnikTypZmeny.First(c => c.Kod == PorizeniPisemnosti).Text);
+                CiselnikyServis.CiselnikTypZmeny.First(c => c.Kod == PorizeniPisemnosti).Text);
         }
 
         public static void PridejZaznamZasilky(Guid zasilkaId, Guid uzivatelId, int typZmeny, string text)

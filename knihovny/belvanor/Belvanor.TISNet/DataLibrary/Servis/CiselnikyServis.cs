@@ -8,15 +8,14 @@ namespace Belvanor.TISNet.DataLibrary.Servis
         private static List<TypZmeny> ciselnikTypZmeny;
 
         /// <summary>
-        /// Číselník typů změn historie (načtený jednou).
+        /// Číselník typů změn historie, načtený jednou z data contextu historie (i uvnitř transakce, která ho sdílí).
         /// </summary>
         public static List<TypZmeny> CiselnikTypZmeny
         {
             get
             {
                 if (ciselnikTypZmeny == null)
-                    using (var data = new AplikaceDataContext())
-                        ciselnikTypZmeny = data.CiselnikTypZmeny.ToList();
+                    ciselnikTypZmeny = AppLibrary.Servis.HistorieServis.DataAplikace.CiselnikTypZmeny.ToList();
                 return ciselnikTypZmeny;
             }
         }
