@@ -5,6 +5,7 @@ cd "$(dirname "$0")"
 ISDS_PORT=8765
 CMD=001_cmd/src/Podatelna/Podatelna/cmd/bin/Debug/net48
 PRIKLAD=examples/Priklad/bin/Debug/net48
+ISDS_PID=/tmp/podatelna-isds.pid
 
 pripravit() {
   if ! command -v mono >/dev/null; then
@@ -16,6 +17,7 @@ pripravit() {
 isds() { # zástupce ISDS na 127.0.0.1:$ISDS_PORT, pokud neběží
   if ! (exec 3<>/dev/tcp/127.0.0.1/$ISDS_PORT) 2>/dev/null; then
     nohup python3 stubs/isds/isds.py $ISDS_PORT >/tmp/podatelna-isds.log 2>&1 </dev/null &
+    echo $! >"$ISDS_PID"
     for _ in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/$ISDS_PORT) 2>/dev/null && return; sleep 0.2; done
     echo "Zástupce ISDS se nespustil (/tmp/podatelna-isds.log)" >&2; exit 1
   fi
@@ -25,8 +27,7 @@ case "${1:-}" in
   test)
     pripravit
     bash stubs/SqlServer/db.sh --znovu
-    pkill -f stubs/isds/isds.py || true
-    sleep 0.5
+    pkill -F "$ISDS_PID" -f stubs/isds/isds.py 2>/dev/null && sleep 0.5 || true # jen zástupce spuštěný tímto skriptem
     isds
     set +e
     dotnet test tests/Podatelna.Tests --no-build -nologo | tee /tmp/podatelna-test.log

@@ -26,9 +26,9 @@ INSERT INTO Pisemnost (Id, Typ, Stav, VlastnikId, PodaciDenikId, Aktivita, Vec, 
  10, 'Žádost o součinnost', NOW(6));
 
 INSERT INTO Zasilka (Id, PisemnostId, Poradi, Typ, Stav, ZpusobOdeslani, ZpusobOdeslaniPodrobne, Aktivita, DatumVytvoreni,
-    DbID, Nazev, Ulice, CisloJednaci, SpisovaZnacka, CisloJednaciOwn, SpisovaZnackaOwn, KRukam, DoVlastnichRukou, PovolitDoruceniFikci) VALUES
+    DbID, DbIDOwn, Nazev, Ulice, CisloJednaci, SpisovaZnacka, CisloJednaciOwn, SpisovaZnackaOwn, KRukam, DoVlastnichRukou, PovolitDoruceniFikci) VALUES
 ('11111111-0000-4000-8000-000000000141', '11111111-0000-4000-8000-000000000131', 1, 10, 30, 40, 440, 10, NOW(6),
- 'mu9b4x2', 'Obecní úřad Dolní Lhota', 'Hlavní 3, Dolní Lhota', 'MUHL/123/2026', 'SZ-45/2026', 'OUDL/7/2026', 'SZ-DL-2/2026',
+ 'mu9b4x2', 'pd7a2k3', 'Obecní úřad Dolní Lhota', 'Hlavní 3, Dolní Lhota', 'MUHL/123/2026', 'SZ-45/2026', 'OUDL/7/2026', 'SZ-DL-2/2026',
  'Petr Svoboda', 0, 1);
 
 INSERT INTO PrilohaPisemnosti (Id, PisemnostId, Nazev, PodminkaOdeslaniPrilohy, Aktivita) VALUES

@@ -68,6 +68,8 @@ namespace Podatelna.Tests
                 Assert.Equal("mu9b4x2", prijata.DbIDOwn);
                 Assert.Equal("Žádost o součinnost", prijata.Pisemnost.Vec);
                 Assert.Equal("SZ-DL-2/2026", prijata.SpisovaZnackaOwn);
+                Assert.Equal(odeslana.CisloJednaci, prijata.CisloJednaci);
+                Assert.Equal(odeslana.SpisovaZnacka, prijata.SpisovaZnacka);
                 PrilohaPisemnosti zadost = prijata.Pisemnost.PrilohyPisemnosti.Single(p => p.Nazev == "zadost.txt");
                 Binary obsah = null;
                 string nazev = null;

@@ -37,8 +37,8 @@ namespace Belvanor.Podatelna.DsLibrary.Prevod
             zasilka.Nazev = dm.dmSender;
             zasilka.Ulice = dm.dmSenderAddress;
 
-            zasilka.CisloJednaci = dm.dmSenderIdent;
-            zasilka.SpisovaZnacka = dm.dmSenderRefNumber;
+            zasilka.CisloJednaci = dm.dmSenderRefNumber;
+            zasilka.SpisovaZnacka = dm.dmSenderIdent;
             zasilka.KRukam = dm.dmToHands;
             if (dm.dmPersonalDelivery != null)
                 zasilka.DoVlastnichRukou = dm.dmPersonalDelivery.Value;
