@@ -17,19 +17,10 @@ namespace Podatelna.Tests
     /// </summary>
     public class IsdsKlientTests
     {
-        private static void Prihlasit(string login, string heslo)
-        {
-            dmOperationsWebServiceKlient.WebServiceUrlPripojeniHeslo = "http://127.0.0.1:8765/DS/dz";
-            dmInfoWebServiceKlient.WebServiceUrlPripojeniHeslo = "http://127.0.0.1:8765/DS/dx";
-            WebServiceKlient.Login = login;
-            WebServiceKlient.Heslo = heslo;
-            WebServiceKlient.CestaKSouboruCertifikatu = null;
-        }
-
         [Fact]
         public void ZpravaSPrilohouProjdeOdOdesilateleKPrijemci()
         {
-            Prihlasit("podatelna1", "Heslo1234");
+            Pomoc.Prihlasit("podatelna1", "Heslo1234");
             var zprava = new tMessageCreateInput()
             {
                 dmEnvelope = new tMessageEnvelopeSub() { dbIDRecipient = "mu9b4x2", dmAnnotation = "Zkouška klienta" },
@@ -40,7 +31,7 @@ namespace Podatelna.Tests
             Assert.Null(chyba);
             Assert.Equal("0000", vytvorena.dmStatus.dmStatusCode);
 
-            Prihlasit("podatelna2", "Heslo5678");
+            Pomoc.Prihlasit("podatelna2", "Heslo5678");
             tListOfMessOutput seznam = MetodaVstupVystup<dmGetListOfReceivedMessagesKlient, tListOfFReceivedInput, tListOfMessOutput>.Zpracuj(
                 new tListOfFReceivedInput() { dmFromTime = DateTime.Now.AddHours(-1), dmToTime = DateTime.Now.AddHours(1), dmStatusFilter = "-1" });
             Assert.Contains(seznam.dmRecords.dmRecord, r => r.dmID == vytvorena.dmID && r.dbIDSender == "pd7a2k3");
@@ -50,7 +41,7 @@ namespace Podatelna.Tests
             Assert.Equal("a.txt", soubor.dmFileDescr);
             Assert.Equal("Obsah přílohy", Encoding.UTF8.GetString(soubor.Item));
 
-            Prihlasit("podatelna1", "Heslo1234");
+            Pomoc.Prihlasit("podatelna1", "Heslo1234");
             tDeliveryMessageOutput dorucenka = MetodaVstupVystup<dmGetDeliveryInfoKlient, tIDMessInput, tDeliveryMessageOutput>.Zpracuj(new tIDMessInput() { dmID = vytvorena.dmID });
             Assert.Equal("7", dorucenka.dmDelivery.dmMessageStatus);
             Assert.NotNull(dorucenka.dmDelivery.dmAcceptanceTime);
@@ -59,7 +50,7 @@ namespace Podatelna.Tests
         [Fact]
         public void SpatneHesloVratiVyjimkuBezVysledku()
         {
-            Prihlasit("podatelna1", "spatne");
+            Pomoc.Prihlasit("podatelna1", "spatne");
             Exception chyba;
             tListOfMessOutput vysledek = MetodaVstupVystup<dmGetListOfSentMessagesKlient, tListOfSentInput, tListOfMessOutput>.Zpracuj(new tListOfSentInput(), out chyba);
             Assert.Null(vysledek);

@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Data.Linq;
 using System.Linq;
+using Belvanor.PDSNet.Common;
+using Belvanor.PDSNet.PDSDmInfoWebService.WSKlienti;
+using Belvanor.PDSNet.PDSDmOperationsWebService.WSKlienti;
 using Belvanor.Spisovka.DataLibrary;
 using Belvanor.Spisovka.DataLibrary.Spisovka;
 using Belvanor.TISNet.DataLibrary;
@@ -49,6 +52,18 @@ namespace Podatelna.Tests
                 db.UlozisteTISu.InsertOnSubmit(new SouborUlozisteTISu() { Id = priloha.Id, NazevSouboru = nazev, Data = new Binary(obsah) });
                 db.SubmitChanges();
             }
+        }
+
+        /// <summary>
+        /// Klient ISDS přihlášený heslem k zástupci ISDS.
+        /// </summary>
+        public static void Prihlasit(string login, string heslo)
+        {
+            dmOperationsWebServiceKlient.WebServiceUrlPripojeniHeslo = "http://127.0.0.1:8765/DS/dz";
+            dmInfoWebServiceKlient.WebServiceUrlPripojeniHeslo = "http://127.0.0.1:8765/DS/dx";
+            WebServiceKlient.Login = login;
+            WebServiceKlient.Heslo = heslo;
+            WebServiceKlient.CestaKSouboruCertifikatu = null;
         }
 
         public static Zasilka Zasilka(Guid id)

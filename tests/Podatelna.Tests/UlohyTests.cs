@@ -5,6 +5,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using Belvanor.PDSNet.Common;
+using Belvanor.PDSNet.ISDSWS;
+using Belvanor.PDSNet.PDSDmOperationsWebService.WSKlienti;
 using Belvanor.Spisovka.DataLibrary;
 using Belvanor.Spisovka.DataLibrary.Spisovka;
 using Belvanor.TISNet.DataLibrary;
@@ -85,6 +88,34 @@ namespace Podatelna.Tests
             Assert.NotNull(odeslana.DatumDoruceni);
             Assert.Contains("EV0", odeslana.Poznamka);
             Assert.Equal("Doručenka - Datová zpráva přečtena", Pomoc.Historie(Pomoc.DemoZasilka).Last().Popis);
+        }
+
+        [Fact]
+        public void NeulozenaDoslaZpravaNebraniUlozeniDalsi()
+        {
+            Func<string, string> odeslat = vec => MetodaVstupVystup<dmCreateMessageKlient, tMessageCreateInput, tMessageCreateOutput>.Zpracuj(new tMessageCreateInput()
+            {
+                dmEnvelope = new tMessageEnvelopeSub() { dbIDRecipient = "mu9b4x2", dmAnnotation = vec },
+                dmFiles = new[] { new tFilesArrayDmFile() { dmFileDescr = "a.txt", dmMimeType = "text/plain", Item = new byte[] { 65 } } }
+            }).dmID;
+            Action<string> prikaz = sql => { using (var db = new SpisovkaDataContext()) db.ExecuteCommand(sql); };
+            Pomoc.Prihlasit("podatelna1", "Heslo1234");
+            string neulozena = odeslat("Neuložitelná"), dalsi = odeslat("Další");
+            // databáze odmítne uložit první z obou zpráv
+            prikaz("CREATE TRIGGER OdmitnoutZpravu BEFORE INSERT ON Pisemnost FOR EACH ROW IF NEW.Vec = 'Neuložitelná' THEN SIGNAL SQLSTATE '45000'; END IF");
+            try
+            {
+                Spustit(Urad2, "-o");
+            }
+            finally
+            {
+                prikaz("DROP TRIGGER OdmitnoutZpravu");
+            }
+            using (var db = new SpisovkaDataContext())
+            {
+                Assert.False(db.Zasilky.Any(z => z.DmID == neulozena));
+                Assert.Equal((byte)60, db.Zasilky.Single(z => z.DmID == dalsi).Stav);
+            }
         }
 
         [Fact]

@@ -196,7 +196,11 @@ namespace Belvanor.Podatelna.DsLibrary.Akce
                         {
                             foreach (var dmId in seznamIdKeStazeni)
                             {
-                                ProvestStazeni(funkceUzivatele, podaciDenik, dataSpisovka, dmId);
+                                //Každá zpráva ve vlastním data contextu: neuložená zpráva v něm nezůstane k uložení s další
+                                using (var dataZpravy = new SpisovkaDataContext())
+                                {
+                                    ProvestStazeni(funkceUzivatele, podaciDenik, dataZpravy, dmId);
+                                }
                             }
                         }
                     }

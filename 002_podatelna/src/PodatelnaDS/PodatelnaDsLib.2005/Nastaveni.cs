@@ -84,9 +84,9 @@ namespace Belvanor.Podatelna.DsLibrary
                     //Nejdříve zkusit načíst data provozovatele - lze přidat pouze jednu připojovací položku
                     if (DsKlienti.Count == 0 && UzivatelServis.MaPrihlasovaciUdajeDoDs(value.Value))
                     {
-                        string drLogin, drHeslo, drCertifikat, drConnString;
-                        UzivatelServis.NacistPrihlasovaciUdajeDoDs(value.Value, out drLogin, out drHeslo, out drCertifikat, out drConnString);
-                        DsKlienti.Add(drLogin, new DsKlient(wsSada, drLogin, drHeslo, drCertifikat, drConnString));
+                        string drDbId, drLogin, drHeslo, drCertifikat;
+                        UzivatelServis.NacistPrihlasovaciUdajeDoDs(value.Value, out drDbId, out drLogin, out drHeslo, out drCertifikat);
+                        DsKlienti.Add(drDbId, new DsKlient(wsSada, drDbId, drLogin, drHeslo, drCertifikat));
                     }
 
                     DatoveSchranky = new string[DsKlienti.Count];
