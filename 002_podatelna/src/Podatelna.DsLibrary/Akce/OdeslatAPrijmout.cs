@@ -84,9 +84,9 @@ namespace Belvanor.Podatelna.DsLibrary.Akce
                 {
                     ProvestOdeslani(dataSpisovka, funkceUzivatele, zasilka);
                 }
-                catch (Exception exe)
+                catch (Exception ex)
                 {
-                    EngineAplikace.Chyba(new ApplicationException(string.Format(Properties.Resources.ChybaOdeslaniDatoveZpravy, zasilka.Id), exe));
+                    EngineAplikace.Chyba(new ApplicationException(string.Format(Properties.Resources.ChybaOdeslaniDatoveZpravy, zasilka.Id), ex));
                 }
             }
         }
@@ -105,9 +105,9 @@ namespace Belvanor.Podatelna.DsLibrary.Akce
                 odesilanaDC = VlastniPisemnostDsZprava.Prevest(dataSpisovka, zasilka);
                 if (odesilanaDC == null) return;
             }
-            catch (Exception exe)
+            catch (Exception ex)
             {
-                EngineAplikace.Chyba(new ApplicationException(string.Format(Properties.Resources.ChybaVytvoreniDatoveZpravy, zasilka.Id), exe));
+                EngineAplikace.Chyba(new ApplicationException(string.Format(Properties.Resources.ChybaVytvoreniDatoveZpravy, zasilka.Id), ex));
                 return;
             }
             Exception vyjimka;
@@ -145,9 +145,9 @@ namespace Belvanor.Podatelna.DsLibrary.Akce
                 {
                     ProvestStazeniDorucenky(dataSpisovka, funkceUzivatele, zasilka);
                 }
-                catch (Exception exe)
+                catch (Exception ex)
                 {
-                    EngineAplikace.Chyba(new ApplicationException(string.Format(Properties.Resources.ChybaStahovaniDorucenky, zasilka.DmID), exe));
+                    EngineAplikace.Chyba(new ApplicationException(string.Format(Properties.Resources.ChybaStahovaniDorucenky, zasilka.DmID), ex));
                 }
             }
         }
@@ -243,9 +243,9 @@ namespace Belvanor.Podatelna.DsLibrary.Akce
                         scope.Complete();
                     }
                 }
-                catch (Exception exe)
+                catch (Exception ex)
                 {
-                    EngineAplikace.Chyba(new ApplicationException(string.Format(Properties.Resources.ChybaUlozeniDosleDatoveZpravy, odpovedDC.dmReturnedMessage.dmDm.dmID), exe));
+                    EngineAplikace.Chyba(new ApplicationException(string.Format(Properties.Resources.ChybaUlozeniDosleDatoveZpravy, odpovedDC.dmReturnedMessage.dmDm.dmID), ex));
                 }
             }
             else

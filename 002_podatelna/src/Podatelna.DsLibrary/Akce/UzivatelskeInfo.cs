@@ -14,9 +14,9 @@ namespace Belvanor.Podatelna.DsLibrary.Akce
         // Metody pro: Uživatelské informace
         // --------------------------------
 
-        public static string OveritUzivatelePrihlasenim(string ceritifikat)
+        public static string OveritUzivatelePrihlasenim(string certifikat)
         {
-            return OveritUzivatelePrihlasenim(null, null, ceritifikat);
+            return OveritUzivatelePrihlasenim(null, null, certifikat);
         }
 
         public static string OveritUzivatelePrihlasenim(string login, string heslo)
@@ -24,15 +24,15 @@ namespace Belvanor.Podatelna.DsLibrary.Akce
             return OveritUzivatelePrihlasenim(login, heslo, null);
         }
 
-        public static string OveritUzivatelePrihlasenim(string login, string heslo, string ceritifikat)
+        public static string OveritUzivatelePrihlasenim(string login, string heslo, string certifikat)
         {
-            return NacistVlastnikaDsPrihlasenimUzivatele(login, heslo, ceritifikat).dbID;
+            return NacistVlastnikaDsPrihlasenimUzivatele(login, heslo, certifikat).dbID;
         }
 
 
-        public static tDbOwnerInfo NacistVlastnikaDsPrihlasenimUzivatele(string ceritifikat)
+        public static tDbOwnerInfo NacistVlastnikaDsPrihlasenimUzivatele(string certifikat)
         {
-            return NacistVlastnikaDsPrihlasenimUzivatele(null, null, ceritifikat);
+            return NacistVlastnikaDsPrihlasenimUzivatele(null, null, certifikat);
         }
 
         public static tDbOwnerInfo NacistVlastnikaDsPrihlasenimUzivatele(string login, string heslo)
@@ -40,11 +40,11 @@ namespace Belvanor.Podatelna.DsLibrary.Akce
             return NacistVlastnikaDsPrihlasenimUzivatele(login, heslo, null);
         }
 
-        public static tDbOwnerInfo NacistVlastnikaDsPrihlasenimUzivatele(string login, string heslo, string ceritifikat)
+        public static tDbOwnerInfo NacistVlastnikaDsPrihlasenimUzivatele(string login, string heslo, string certifikat)
         {
             WebServiceKlient.Login = login;
             WebServiceKlient.Heslo = heslo;
-            WebServiceKlient.CestaKSouboruCertifikatu = ceritifikat;
+            WebServiceKlient.CestaKSouboruCertifikatu = certifikat;
 
             return NacistVlastnikaDsPrihlasenehoUzivatele();
         }

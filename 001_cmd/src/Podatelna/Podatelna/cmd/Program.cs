@@ -45,8 +45,8 @@ namespace PodatelnaCmd
 
             PodatelnaConfig config;
 
-            string weburl = Assembly.GetEntryAssembly().Location;
-            using (StreamReader sr = new StreamReader(Path.Combine(Path.GetDirectoryName(weburl), "tisnet.config.json")))
+            string cestaProgramu = Assembly.GetEntryAssembly().Location;
+            using (StreamReader sr = new StreamReader(Path.Combine(Path.GetDirectoryName(cestaProgramu), "tisnet.config.json")))
             {
                 config = JsonConvert.DeserializeObject<PodatelnaConfig>(sr.ReadToEnd());
             }
