@@ -184,8 +184,7 @@ namespace Belvanor.Podatelna.DsLibrary
 
         private static void NactiDsKlienta(int poradi)
         {
-            string drClient = DatoveSchranky[poradi];
-            NactiDsKlienta(drClient);
+            NactiDsKlienta(DatoveSchranky[poradi]);
         }
 
         private static void NactiDsKlienta(string dbId)
@@ -262,27 +261,26 @@ namespace Belvanor.Podatelna.DsLibrary
         public static void NacistAdresyDsWebovychSluzebZDatabaze(Guid wsSadaId)
         {
             string url, crt;
-            Guid id = wsSadaId;
 
-            EngineAplikace.NacistAdresuDsWeboveSluzbyZDatabaze(id, "dmInfoWebService", out url, out crt);
+            EngineAplikace.NacistAdresuDsWeboveSluzbyZDatabaze(wsSadaId, "dmInfoWebService", out url, out crt);
             if (!string.IsNullOrEmpty(url))
                 dmInfoWebServiceKlient.WebServiceUrlPripojeniHeslo = url;
             if (!string.IsNullOrEmpty(crt))
                 dmInfoWebServiceKlient.WebServiceUrlPripojeniCertifikat = crt;
 
-            EngineAplikace.NacistAdresuDsWeboveSluzbyZDatabaze(id, "dmOperationsWebService", out url, out crt);
+            EngineAplikace.NacistAdresuDsWeboveSluzbyZDatabaze(wsSadaId, "dmOperationsWebService", out url, out crt);
             if (!string.IsNullOrEmpty(url))
                 dmOperationsWebServiceKlient.WebServiceUrlPripojeniHeslo = url;
             if (!string.IsNullOrEmpty(crt))
                 dmOperationsWebServiceKlient.WebServiceUrlPripojeniCertifikat = crt;
 
-            EngineAplikace.NacistAdresuDsWeboveSluzbyZDatabaze(id, "DataBoxSearchWebService", out url, out crt);
+            EngineAplikace.NacistAdresuDsWeboveSluzbyZDatabaze(wsSadaId, "DataBoxSearchWebService", out url, out crt);
             if (!string.IsNullOrEmpty(url))
                 DataBoxSearchWebServiceKlient.WebServiceUrlPripojeniHeslo = url;
             if (!string.IsNullOrEmpty(crt))
                 DataBoxSearchWebServiceKlient.WebServiceUrlPripojeniCertifikat = crt;
 
-            EngineAplikace.NacistAdresuDsWeboveSluzbyZDatabaze(id, "DataBoxAccessWebService", out url, out crt);
+            EngineAplikace.NacistAdresuDsWeboveSluzbyZDatabaze(wsSadaId, "DataBoxAccessWebService", out url, out crt);
             if (!string.IsNullOrEmpty(url))
                 DataBoxAccessWebServiceKlient.WebServiceUrlPripojeniHeslo = url;
             if (!string.IsNullOrEmpty(crt))

@@ -61,8 +61,7 @@ namespace Belvanor.Podatelna.DsLibrary.Akce
                 else throw new System.ApplicationException((drListOfCurrentReceivedMessagesOutput == null) ? Resources.ChybaProvestDotazZadnyVysledek : drListOfCurrentReceivedMessagesOutput.dmStatus.dmStatusMessage);
             }
 
-            PrehledPrijatychZprav prehled = new PrehledPrijatychZprav(prijate_zpravy);
-            return prehled;
+            return new PrehledPrijatychZprav(prijate_zpravy);
         }
 
 
@@ -92,8 +91,7 @@ namespace Belvanor.Podatelna.DsLibrary.Akce
                 else throw new System.ApplicationException((drListOfCurrentSentMessagesOutput == null) ? Resources.ChybaProvestDotazZadnyVysledek : drListOfCurrentSentMessagesOutput.dmStatus.dmStatusMessage);
             }
 
-            PrehledOdeslanychZprav prehled = new PrehledOdeslanychZprav(odeslane_zpravy);
-            return prehled;
+            return new PrehledOdeslanychZprav(odeslane_zpravy);
         }
 
         
@@ -130,8 +128,7 @@ namespace Belvanor.Podatelna.DsLibrary.Akce
                 else throw new System.ApplicationException((drListOfCurrentSentMessagesOutput == null) ? Resources.ChybaProvestDotazZadnyVysledek : drListOfCurrentSentMessagesOutput.dmStatus.dmStatusMessage);
             }
 
-            PrehledDorucenek prehled = new PrehledDorucenek(dorucenky);
-            return prehled;
+            return new PrehledDorucenek(dorucenky);
         }
     }
 }

@@ -39,10 +39,8 @@ namespace Belvanor.Podatelna.DsLibrary.Akce
                 if (Nastaveni.JsouNacteniDsKlienti)
                 {
                     var seznamKOdeslani = dataSpisovka.ZobrazeniPisemnostiFunkceZasilka
-                        .Select(z => z)
                         .Where(FiltrPisemnost.JeDsKOdeslani<ZobrazeniPisemnostFunkceZasilka>(Nastaveni.DbID));
                     var seznamOdeslane = dataSpisovka.ZobrazeniPisemnostiFunkceZasilka
-                        .Select(z => z)
                         .Where(FiltrPisemnost.JeDsOdeslana<ZobrazeniPisemnostFunkceZasilka>(Nastaveni.DbID));
                     Provest(dataSpisovka, seznamKOdeslani, seznamOdeslane, funkceUzivatele, podaciDenik);
                 }

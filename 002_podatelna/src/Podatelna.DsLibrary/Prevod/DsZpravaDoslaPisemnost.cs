@@ -2,7 +2,6 @@ using System;
 using System.Data.Linq;
 using System.Linq;
 using Belvanor.PDSNet.ISDSWS;
-using Belvanor.Podatelna.DsLibrary.Prevod;
 using Belvanor.TISNet.DataLibrary.Servis;
 using Belvanor.Spisovka.AppLibrary.Servis;
 using Belvanor.Spisovka.AppLibrary.Vycty;
@@ -73,7 +72,7 @@ namespace Belvanor.Podatelna.DsLibrary.Prevod
             return new PrilohaPisemnosti()
             {
                 Nazev = file.dmFileDescr,
-                Item = ((tFile) file).Item
+                Item = file.Item
             };
         }
     }
@@ -157,7 +156,7 @@ namespace Belvanor.Podatelna.DsLibrary.Prevod
                         if (velikostSouboruUploadu > 10*1024*1024) // 10 MiB > 10*1024b*1024kb
                             throw new ApplicationException(string.Format(Properties.Resources.ChybaPrekrocenaVelikostPriloh, zasilka.Poradi));
 
-                        ((tFile) f).Item = doc.ToArray();
+                        f.Item = doc.ToArray();
                         farr[i] = f;
                     }
                     else
