@@ -9,6 +9,7 @@ using Belvanor.Spisovka.DataLibrary.Spisovka;
 using Belvanor.Spisovka.AppLibrary;
 using Belvanor.Spisovka.AppLibrary.Servis;
 using Belvanor.Spisovka.AppLibrary.Filtry;
+using Belvanor.Spisovka.AppLibrary.Vycty;
 using Belvanor.PDSNet;
 using Belvanor.PDSNet.Common;
 using Belvanor.PDSNet.ISDSWS;
@@ -270,7 +271,7 @@ namespace Belvanor.Podatelna.DsLibrary.Akce
             Zasilka zasilka = pisemnost.Zasilky[0];
             zasilka.Id = Guid.NewGuid();
             zasilka.Typ = 20;
-            zasilka.Stav = 60;
+            zasilka.Stav = (byte)StavyZasilek.PrijataZDs;
             zasilka.ZpusobOdeslani = 40;
             zasilka.ZpusobOdeslaniPodrobne = 440;
             zasilka.DatumVytvoreni = DateTime.Now;

@@ -98,7 +98,7 @@ namespace Belvanor.Podatelna.DsLibrary.Akce
             dotaz.dbOwnerInfo = VlastnikDsSchranky.Prevest( adresat );
             dotaz.dbOwnerInfo.dbState = "1";
             dotaz.dbOwnerInfo.dbType = (tDbType) Enum.Parse( typeof( tDbType ), typ.ToString() );
-            if( ( datumNarozeni.HasValue ) && ( (int) typ >= 30 ) )
+            if( ( datumNarozeni.HasValue ) && ( typ >= TypyDsSchranek.PFO ) )
                 dotaz.dbOwnerInfo.biDate = datumNarozeni;
 
             Exception chyba;
